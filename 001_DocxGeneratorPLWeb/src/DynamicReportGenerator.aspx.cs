@@ -41,9 +41,9 @@ namespace DocxGenerator.PL.Web
                     XmlDocument myDoc = new XmlDocument();
                     myDoc.Load(Server.MapPath("App_Data/template.xml"));
 
-                    // The control list is built once on the first request and kept in session, so
-                    // later postbacks add the same control objects instead of rebuilding them from
-                    // the template.
+                    // The control list is built on the first request and kept in session with the
+                    // XML; each postback rebuilds it from that XML, so the handlers find the boxes
+                    // that this request's page holds.
                     Session["DynamicControls"] = new List<Control>();
                     Session["XDoc"] = myDoc;
 
@@ -63,6 +63,8 @@ namespace DocxGenerator.PL.Web
                     // values would not be restored.
                     if (Session["DynamicControls"] != null)
                     {
+                        Session["DynamicControls"] = new List<Control>();
+                        buildDynamicControls(((XmlDocument)Session["XDoc"]).SelectSingleNode("//documentData"));
                         List<Control> cntList = (List<Control>)Session["DynamicControls"];
 
                         foreach (Control cnt in cntList)
