@@ -14,6 +14,7 @@ install() {
     command -v nginx >/dev/null || missing+=(nginx-light)
     command -v soffice >/dev/null || missing+=(libreoffice-writer-nogui)
     command -v pdftotext >/dev/null || missing+=(poppler-utils)
+    command -v curl >/dev/null || missing+=(curl)
     if [ ${#missing[@]} -gt 0 ]; then
         apt-get update
         DEBIAN_FRONTEND=noninteractive apt-get install -y --no-install-recommends "${missing[@]}"
@@ -53,8 +54,8 @@ stop() {
 case "${1:-}" in
     test)
         install
-        start
         trap stop EXIT
+        start
         dotnet test tests/DocxGenerator.Tests/DocxGenerator.Tests.csproj ;;
     start) start ;;
     stop) stop ;;
