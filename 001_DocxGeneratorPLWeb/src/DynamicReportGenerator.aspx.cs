@@ -241,10 +241,8 @@ namespace DocxGenerator.PL.Web
                 
                 byte[] byteStreamFromService = serviceClient.GenerateDynamicDocx(customXML);
 
-                // Random is seeded with a fixed 4, so the suffix is the same on every call. Names
-                // differ only by the millisecond timestamp, so two saves within the same
-                // millisecond write to the same file.
-                string fileName = "rep_" + DateTime.Now.ToString("yyyyMMdd_HHmmssfff_") + new Random(4).Next(10, 100).ToString() + ".docx";
+                // A fresh GUID suffix keeps saves within the same millisecond in separate files.
+                string fileName = "rep_" + DateTime.Now.ToString("yyyyMMdd_HHmmssfff_") + Guid.NewGuid().ToString() + ".docx";
                 string repPath = Server.MapPath("Reports/" + fileName);
 
                 File.WriteAllBytes(repPath, byteStreamFromService);
@@ -288,9 +286,9 @@ namespace DocxGenerator.PL.Web
                 Response.ContentEncoding = System.Text.Encoding.UTF8;
                 Response.BinaryWrite(byteStreamFromService);
                 Response.Flush();
-                // The response is closed here, so nothing from the normal page render follows the
+                // The response is ended here, so nothing from the normal page render follows the
                 // file bytes.
-                Response.Close();
+                Response.End();
                 return;
             }
             catch (Exception ex)
@@ -312,7 +310,7 @@ namespace DocxGenerator.PL.Web
 
                 byte[] byteStreamFromService = serviceClient.GenerateDynamicPdf(customXML);
 
-                string fileName = "rep_" + DateTime.Now.ToString("yyyyMMdd_HHmmssfff_") + new Random(4).Next(10, 100).ToString() + ".pdf";
+                string fileName = "rep_" + DateTime.Now.ToString("yyyyMMdd_HHmmssfff_") + Guid.NewGuid().ToString() + ".pdf";
                 string repPath = Server.MapPath("Reports/" + fileName);
 
                 File.WriteAllBytes(repPath, byteStreamFromService);
@@ -349,7 +347,7 @@ namespace DocxGenerator.PL.Web
                 Response.ContentEncoding = System.Text.Encoding.UTF8;
                 Response.BinaryWrite(byteStreamFromService);
                 Response.Flush();
-                Response.Close();
+                Response.End();
                 return;
             }
             catch (Exception ex)
@@ -369,8 +367,8 @@ namespace DocxGenerator.PL.Web
 
         /// <summary>
         /// This writes the current box values into the session XmlDocument in place and returns the
-        /// whole document as a string. On any failure it shows the error and returns null, and that
-        /// null is then passed on to the service.
+        /// whole document as a string. On any failure it rethrows, so the caller shows the error and
+        /// calls no service.
         /// </summary>
         private string buildCustomXml()
         {
@@ -432,7 +430,7 @@ namespace DocxGenerator.PL.Web
                 lblMessage.Text = "Error!<br />" + ex.Message;
                 lblMessage.ForeColor = Color.Red;
                 btnClear.Visible = true;
-                return null;
+                throw;
             }
         }
 

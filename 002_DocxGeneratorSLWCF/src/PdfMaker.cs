@@ -28,6 +28,7 @@ namespace DocxGenerator.SL.WCF
                 string settingsFilePath = printerSettings.GetSettingsFilePath(PdfSettingsFileType.Settings);
                 // Printer settings come from the app's own ini file, not the printer's defaults.
                 printerSettings.LoadSettings(appFolder + "\\App_Data\\printerSettings.ini");
+                printerSettings.WriteSettings(settingsFilePath);
                 foreach (var file in fileList)
                 {
                     PdfUtil.PrintFile(file, printerSettings.PrinterName);
@@ -61,9 +62,10 @@ namespace DocxGenerator.SL.WCF
                 // plus the docx file name, so the name ends in ".docx.pdf".
                 string generatedPdf = tempDir + "\\Microsoft Word - " + tempDocxFileName + ".pdf";
                 bool gotFile = false;
-                // Polls in one-second waits with no limit; if the PDF never appears, the request
-                // never returns.
-                while (!gotFile)
+                int waits = 0;
+                // Polls in one-second waits for at most 30 seconds, inside the caller's one-minute
+                // send timeout; if the PDF never appears, reading it fails and the call faults.
+                while (!gotFile && waits++ < 30)
                 {
                     gotFile = PdfUtil.WaitForFile(generatedPdf, 1000);
                 }

@@ -48,7 +48,7 @@ namespace DocxGenerator.Tests
             Assert.Equal(Mine, browser.Boxes);
             Assert.StartsWith("The file was saved on the server.", browser.Message);
             Assert.True(browser.ClearShown);
-            string link = Regex.Match(browser.Page, @"href='(Reports/rep_\d{8}_\d{9}_\d{2}\.docx)'").Groups[1].Value;
+            string link = Regex.Match(browser.Page, @"href='(Reports/rep_\d{8}_\d{9}_[0-9a-f-]{36}\.docx)'").Groups[1].Value;
             Assert.Equal(MineInXml, Stack.DocxValues(await browser.Download(link)));
 
             await browser.Press("btnClear");
@@ -69,7 +69,7 @@ namespace DocxGenerator.Tests
 
             await browser.Press("btnSavePdfOnServer", Mine);
             Assert.StartsWith("File saved on server.", browser.Message);
-            string link = Regex.Match(browser.Page, @"href='(Reports/rep_\d{8}_\d{9}_\d{2}\.pdf)'").Groups[1].Value;
+            string link = Regex.Match(browser.Page, @"href='(Reports/rep_\d{8}_\d{9}_[0-9a-f-]{36}\.pdf)'").Groups[1].Value;
             string saved = Stack.PdfText(await browser.Download(link));
             Assert.Contains("Annual review & plan", saved);
             Assert.Contains("Kiwi", saved);
