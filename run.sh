@@ -22,8 +22,8 @@ install() {
 }
 
 build() {
-    dotnet build 001_DocxGeneratorPLWeb/src/DocxGenerator.PL.Web.csproj
-    dotnet build 002_DocxGeneratorSLWCF/src/DocxGenerator.SL.WCF.csproj
+    dotnet build DocxGenerator.PL.Web/DocxGenerator.PL.Web.csproj
+    dotnet build DocxGenerator.SL.WCF/DocxGenerator.SL.WCF.csproj
 }
 
 start() {
@@ -31,8 +31,8 @@ start() {
     build
     mkdir -p .run
     export MONO_IOMAP=all
-    for site in 9081:001_DocxGeneratorPLWeb 9082:002_DocxGeneratorSLWCF; do
-        nohup fastcgi-mono-server4 /applications=/:"$root/${site#*:}/src" /socket=tcp:127.0.0.1:${site%%:*} \
+    for site in 9081:DocxGenerator.PL.Web 9082:DocxGenerator.SL.WCF; do
+        nohup fastcgi-mono-server4 /applications=/:"$root/${site#*:}" /socket=tcp:127.0.0.1:${site%%:*} \
             > ".run/${site#*:}.log" 2>&1 &
         echo $! > ".run/${site#*:}.pid"
     done

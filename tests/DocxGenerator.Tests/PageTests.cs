@@ -87,7 +87,7 @@ namespace DocxGenerator.Tests
         {
             var browser = new Browser();
             await browser.Open();
-            string template = Path.Combine(Stack.Root, "002_DocxGeneratorSLWCF/src/App_Data/template.docx");
+            string template = Path.Combine(Stack.Root, "DocxGenerator.SL.WCF/App_Data/template.docx");
             File.Move(template, template + ".away");
             try
             {

@@ -21,13 +21,13 @@ namespace DocxGenerator.Tests
         public const string PageUrl = "http://127.0.0.1:8081/DynamicReportGenerator.aspx";
         public const string ServiceUrl = "http://127.0.0.1:8082/DocWCFService.svc";
         public static readonly string Root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../.."));
-        public static readonly string ServiceTemp = Path.Combine(Root, "002_DocxGeneratorSLWCF/src/temp");
+        public static readonly string ServiceTemp = Path.Combine(Root, "DocxGenerator.SL.WCF/temp");
 
         /// <summary>The fields and cells of the page's template.xml, in document order.</summary>
         public static List<XmlElement> TemplateBoxes()
         {
             var template = new XmlDocument();
-            template.Load(Path.Combine(Root, "001_DocxGeneratorPLWeb/src/App_Data/template.xml"));
+            template.Load(Path.Combine(Root, "DocxGenerator.PL.Web/App_Data/template.xml"));
             return template.SelectNodes("//*[@alias][not(*)]").Cast<XmlElement>().ToList();
         }
 
