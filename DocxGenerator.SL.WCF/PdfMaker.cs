@@ -21,7 +21,7 @@ namespace DocxGenerator.SL.WCF
                 // Sorting by full path sets the order in which the files reach the printer.
                 var docxFiles =
                     from docxFile in infos orderby docxFile.FullName select docxFile.FullName;
-                var fileList = new FileList();
+                var fileList = new List<string>();
                 fileList.AddRange(docxFiles);
                 var printerSettings = new PdfSettings();
                 printerSettings.PrinterName = ConfigurationManager.AppSettings["PdfPrinter"];

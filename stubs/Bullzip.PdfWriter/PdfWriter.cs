@@ -16,8 +16,6 @@ namespace Bullzip.PdfWriter
 {
     public enum PdfSettingsFileType { Settings }
 
-    public class FileList : List<string> { }
-
     public class PdfSettings
     {
         private readonly Dictionary<string, string> values = new Dictionary<string, string>();
