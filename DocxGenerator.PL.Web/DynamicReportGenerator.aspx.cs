@@ -121,8 +121,6 @@ namespace DocxGenerator.PL.Web
                     }
                     else
                     {
-                        XmlNode r1 = node1;
-
                         Panel pnl = (Panel)cntList[i0];
                         // The outer panel holds the table label at index 0 and the tableContainer
                         // panel at index 1, which in turn holds only pnl2.
@@ -131,9 +129,9 @@ namespace DocxGenerator.PL.Web
 
                         int ctr = 1;
 
-                        for (int i1 = 0; i1 < r1.ChildNodes.Count; i1++)
+                        for (int i1 = 0; i1 < node1.ChildNodes.Count; i1++)
                         {
-                            XmlNode c1 = r1.ChildNodes[i1];
+                            XmlNode c1 = node1.ChildNodes[i1];
                             // Each row adds two controls to pnl2, the row's label then the row
                             // panel, so the row panels sit at the odd indexes 1, 3, 5. ctr starts
                             // at 1 and steps by 2 to skip the labels; for the third row ctr is 5.
@@ -193,17 +191,15 @@ namespace DocxGenerator.PL.Web
                     }
                     else
                     {
-                        XmlNode r1 = node1;
-
                         Panel pnl = (Panel)cntList[i0];
                         Panel pnl1 = (Panel)pnl.Controls[1];
                         Panel pnl2 = (Panel)pnl1.Controls[0];
 
                         int ctr = 1;
 
-                        for (int i1 = 0; i1 < r1.ChildNodes.Count; i1++)
+                        for (int i1 = 0; i1 < node1.ChildNodes.Count; i1++)
                         {
-                            XmlNode c1 = r1.ChildNodes[i1];
+                            XmlNode c1 = node1.ChildNodes[i1];
                             Panel pnlR = (Panel)pnl2.Controls[ctr];
                             Panel pnlR1 = (Panel)pnlR.Controls[0];
 
@@ -392,17 +388,15 @@ namespace DocxGenerator.PL.Web
                     }
                     else
                     {
-                        XmlNode r1 = node1;
-
                         Panel pnl = (Panel)cntList[i0];
                         Panel pnl1 = (Panel)pnl.Controls[1];
                         Panel pnl2 = (Panel)pnl1.Controls[0];
 
                         int ctr = 1;
 
-                        for (int i1 = 0; i1 < r1.ChildNodes.Count; i1++)
+                        for (int i1 = 0; i1 < node1.ChildNodes.Count; i1++)
                         {
-                            XmlNode c1 = r1.ChildNodes[i1];
+                            XmlNode c1 = node1.ChildNodes[i1];
                             Panel pnlR = (Panel)pnl2.Controls[ctr];
                             Panel pnlR1 = (Panel)pnlR.Controls[0];
 
