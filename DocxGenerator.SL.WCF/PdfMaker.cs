@@ -16,8 +16,8 @@ namespace DocxGenerator.SL.WCF
             {
                 // Reads a fixed folder, not appFolder, so the batch only prints Word files found
                 // there.
-                var files = new DirectoryInfo(@"C:\Progetti\DocxReportGenerator");
-                var infos = files.GetFiles("*.docx");
+                var folder = new DirectoryInfo(@"C:\Progetti\DocxReportGenerator");
+                var infos = folder.GetFiles("*.docx");
                 // Sorting by full path sets the order in which the files reach the printer.
                 var docxFiles =
                     from docxFile in infos orderby docxFile.FullName select docxFile.FullName;
